@@ -5,7 +5,7 @@ set -e
 cd "$(dirname "$0")"
 
 missing=""
-for package in mariadb-server mono-fastcgi-server4 mono-mcs libmono-system-web-extensions4.0-cil nginx-light; do
+for package in curl mariadb-server mono-fastcgi-server4 mono-mcs libmono-system-web-extensions4.0-cil nginx-light; do
     dpkg -s $package > /dev/null 2>&1 || missing="$missing $package"
 done
 if [ -n "$missing" ]; then
