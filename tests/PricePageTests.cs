@@ -1,15 +1,21 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Needs the started program (start.sh); each test sets the database back to the sample data.
-public class PricePageTests
+// Needs the started program (start.sh); the database is set back to the sample data before and after each test.
+public class PricePageTests : IDisposable
 {
     readonly Browser browser = new Browser();
 
     public PricePageTests()
+    {
+        Dispose();
+    }
+
+    public void Dispose()
     {
         Browser.Sql(File.ReadAllText("pos.sql"));
     }
