@@ -13,7 +13,6 @@ public class Browser
     public const string Url = "http://127.0.0.1:8080/setNewProductGroupPrice.aspx";
     readonly HttpClient http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
     Uri action;
-    public string Html;
     public Dictionary<string, string> Form;
 
     public string Get(string query = "")
@@ -31,10 +30,10 @@ public class Browser
 
     string Load(HttpResponseMessage response)
     {
-        Html = response.Content.ReadAsStringAsync().Result;
-        action = new Uri(new Uri(Url), WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value));
+        string html = response.Content.ReadAsStringAsync().Result;
+        action = new Uri(new Uri(Url), WebUtility.HtmlDecode(Regex.Match(html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value));
         Form = new Dictionary<string, string>();
-        foreach (Match input in Regex.Matches(Html, "<input[^>]*>"))
+        foreach (Match input in Regex.Matches(html, "<input[^>]*>"))
         {
             var attributes = new Dictionary<string, string>();
             foreach (Match a in Regex.Matches(input.Value, "([\\w-]+)=(?:\"([^\"]*)\"|'([^']*)')"))
@@ -44,13 +43,13 @@ public class Browser
             if ((type == "checkbox" || type == "radio") && !attributes.ContainsKey("checked")) continue;
             Form[attributes["name"]] = attributes.GetValueOrDefault("value", "");
         }
-        foreach (Match select in Regex.Matches(Html, "<select name=\"([^\"]*)\".*?</select>", RegexOptions.Singleline))
+        foreach (Match select in Regex.Matches(html, "<select name=\"([^\"]*)\".*?</select>", RegexOptions.Singleline))
         {
             var options = Regex.Matches(select.Value, "<option( selected=\"selected\")? value=\"([^\"]*)\"");
             var chosen = options.FirstOrDefault(o => o.Groups[1].Success) ?? options.FirstOrDefault();
             if (chosen != null) Form[select.Groups[1].Value] = chosen.Groups[2].Value;
         }
-        return Html;
+        return html;
     }
 
     // Runs SQL on the page's database with the mysql client and returns what it prints.
