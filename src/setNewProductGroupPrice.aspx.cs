@@ -65,7 +65,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
                         createDDListPriceGroupDate();
                         createradioListOrderBy();
 
-                        if (Request.QueryString.Get("page") != null)
+                        if (Request.QueryString.Get("page") != null && Session["SesProductGroup"] != null)
                         {
                             page = Convert.ToInt32(Request.QueryString.Get("page"));
 
@@ -530,7 +530,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
 
             priceGroupDate = Session["SesPriceGroupDate"].ToString();
 
-            rsPriceGroupMode = getPriceGroupMode(priceGroup, priceGroupDate);
+            rsPriceGroupMode = getSaleMode();
 
             stringSQL = "SELECT * FROM productpricegroupdata WHERE ProductPrice IS NULL";
 
@@ -556,12 +556,11 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
                 // PRICE GROUP
                 for (int indexPriceGroup = 0; indexPriceGroup < arrPriceGroup.Length; indexPriceGroup++)
                 {
-                    stringSQL = "PriceGroupID = " + arrPriceGroup[indexPriceGroup];
-                    foundRows = rsPriceGroupMode.Select(stringSQL);
+                    foundRows = rsPriceGroupMode.Select();
 
                     if (foundRows.GetUpperBound(0) >= 0)
                     {
-                        arrMode = foundRows[0]["Group_Mode"].ToString().Split(',');
+                        arrMode = Array.ConvertAll(foundRows, row => row["SaleModeID"].ToString());
 
                         // SALE MODE
                         for (int indexMode = 0; indexMode < arrMode.Length; indexMode++)
@@ -598,6 +597,16 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
                                     else // DELETE
                                     {
                                         sql.Append("\r\n DELETE FROM productpricegroupdata WHERE PriceGroupDateID=" + arrDataInput[0] + " AND PriceGroupID=" + arrDataInput[1] + " AND ProductID=" + arrDataInput[2] + " AND SaleMode=" + arrDataInput[3] + ";");
+                                        if (!setProduct)
+                                        {
+                                            if (cProduct != 0)
+                                            {
+                                                productId += ",";
+                                            }
+                                            productId += arrDataInput[2];
+                                            cProduct++;
+                                            setProduct = true;
+                                        }
                                     }
                                 }
                             }
@@ -799,7 +808,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
                                         }
                                         else
                                         {
-                                            strHTML.Append("<td align='center'><input type='hidden' name='hdPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='" + rsPriceGroupDate.Rows[ii - 1]["PriceGroupDateID"].ToString() + "_" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "_" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "'></input><input type='text' style='text-align:right;' name='txtPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='' style='width:80px;'></input></td>");
+                                            strHTML.Append("<td align='center'><input type='hidden' name='hdNewPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='" + rsPriceGroupDate.Rows[ii - 1]["PriceGroupDateID"].ToString() + "_" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "_" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "'></input><input type='text' style='text-align:right;' name='txtNewPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='' style='width:80px;'></input></td>");
                                         }
                                     }
                                     else

@@ -90,7 +90,7 @@ public class PricePageTests : IDisposable
         Assert.Equal(2, Regex.Matches(html, ">Take Away</th>").Count);
         Assert.Equal("50.00", browser.Form["txtPriceGroup1_Mode1_1"]);
         Assert.Equal("1,250.50", browser.Form["txtPriceGroup1_Mode1_3"]);
-        Assert.Equal("", browser.Form["txtPriceGroup1_Mode1_4"]);
+        Assert.Equal("", browser.Form["txtNewPriceGroup1_Mode1_4"]);
         Assert.Equal("", browser.Form["txtNewPriceGroup2_Mode2_1"]);
         Assert.Contains("name=\"btnSave1\"", html);
         Assert.Contains("name=\"btnSave2\"", html);
@@ -113,6 +113,7 @@ public class PricePageTests : IDisposable
     [Fact]
     public void PageOneReopensTheLastSearch()
     {
+        Assert.Equal(3, Labels(browser.Get("?page=1"), "chkListProductDept").Count);
         browser.Get();
         browser.Form.Remove("chkListProductGroup$1");
         browser.Post("chkListProductGroup$1");
@@ -140,6 +141,7 @@ public class PricePageTests : IDisposable
         browser.Form["txtPriceGroup1_Mode1_2"] = "";
         browser.Form["txtNewPriceGroup1_Mode2_2"] = "1,250.50";
         browser.Form["txtNewPriceGroup2_Mode2_2"] = "9";
+        browser.Form["txtNewPriceGroup1_Mode1_4"] = "30";
         string html = browser.Post(button: button);
         Assert.Contains("alert('Edit success.');location.replace('setNewProductGroupPrice.aspx?page=1');", html);
         Assert.Equal(string.Join("\n",
@@ -147,12 +149,19 @@ public class PricePageTests : IDisposable
                 "2\t1\t1\t2\t55.00\t1",
                 "4\t3\t1\t1\t1250.50\t1",
                 "6\t1\t2\t1\t45.00\t1",
-                "8\t2\t1\t2\t1250.50\t1"),
+                "8\t2\t1\t2\t1250.50\t1",
+                "9\t2\t2\t2\t9.00\t1",
+                "10\t4\t1\t1\t30.00\t1"),
             Browser.Sql("SELECT ProductPriceID, ProductID, PriceGroupID, SaleMode, ProductPrice, MainPrice FROM productpricegroupdata WHERE PriceGroupDateID = 1 ORDER BY ProductPriceID"));
-        Assert.Equal("1\n2\n3", Browser.Sql("SELECT ProductID FROM products WHERE UpdateDate IS NOT NULL ORDER BY ProductID"));
+        Assert.Equal("1\n2\n3\n4", Browser.Sql("SELECT ProductID FROM products WHERE UpdateDate IS NOT NULL ORDER BY ProductID"));
         browser.Get("?page=1");
         Assert.Equal("70.00", browser.Form["txtPriceGroup1_Mode1_1"]);
         Assert.Equal("1,250.50", browser.Form["txtPriceGroup1_Mode2_2"]);
+        browser.Form["txtProductData"] = "Latte";
+        browser.Post(button: "btnSearch");
+        browser.Form["txtPriceGroup1_Mode1_3"] = "";
+        Assert.Contains("alert('Edit success.')", browser.Post(button: button));
+        Assert.Equal("", Browser.Sql("SELECT ProductPrice FROM productpricegroupdata WHERE ProductID = 3"));
     }
 
     [Fact]
