@@ -730,7 +730,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
 
             strHTML.Append("<table>");
 
-            strHTML.Append("<tr class='smallTdHeader' style='min-width: 980px; color: White; background-color: #507093;font-weight: bold; height: 40px;'>");
+            strHTML.Append("<tr class='smallTdHeader' style='min-width: 980px; color: White; background-color: " + columnHeaderColor + ";font-weight: bold; height: 40px;'>");
             strHTML.Append("<th align='center' style='min-width: 60px;'>#</th>");
             strHTML.Append("<th align='center' style='min-width: 150px;'>Product Code</th>");
             strHTML.Append("<th align='center' style='min-width: 250px;'>Product Name</th>");
@@ -746,7 +746,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
 
             strHTML.Append("</tr>");
 
-            strHTML.Append("<tr class='smallTdHeader' style='min-width: 980px; color: White; background-color: #507093;font-weight: bold; height: 23px;'>");
+            strHTML.Append("<tr class='smallTdHeader' style='min-width: 980px; color: White; background-color: " + columnHeaderColor + ";font-weight: bold; height: 23px;'>");
             strHTML.Append("<th align='center' colspan='3'>Sale Mode</th>");
 
             countPriceGroupMode = 0;
