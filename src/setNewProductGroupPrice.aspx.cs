@@ -157,10 +157,10 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
     {
         try
         {
-            String stringSQL0 = "SELECT * FROM productgroup WHERE deleted=0";
-            if (id != "" && id != "-1") stringSQL0 = stringSQL0 + " AND ProductGroupID IN(" + toIdList(id) + ")";
+            String stringSQL = "SELECT * FROM productgroup WHERE deleted=0";
+            if (id != "" && id != "-1") stringSQL = stringSQL + " AND ProductGroupID IN(" + toIdList(id) + ")";
 
-            DataTable rs = db.List(stringSQL0, conn);
+            DataTable rs = db.List(stringSQL, conn);
 
             for (int i = 0; i < rs.Rows.Count; i++)
             {
@@ -180,10 +180,10 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
     {
         try
         {
-            String stringSQL0 = "SELECT * FROM productdept WHERE deleted=0";
-            if (productGroupId != "" && productGroupId != "-1") stringSQL0 = stringSQL0 + "\r\n AND ProductGroupID IN(" + toIdList(productGroupId) + ")";
+            String stringSQL = "SELECT * FROM productdept WHERE deleted=0";
+            if (productGroupId != "" && productGroupId != "-1") stringSQL = stringSQL + "\r\n AND ProductGroupID IN(" + toIdList(productGroupId) + ")";
 
-            DataTable rs = db.List(stringSQL0, conn);
+            DataTable rs = db.List(stringSQL, conn);
 
             for (int i = 0; i < rs.Rows.Count; i++)
             {
@@ -203,9 +203,9 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
     {
         try
         {
-            string stringSQL0 = "SELECT * FROM productpricegroup WHERE deleted=0";
+            string stringSQL = "SELECT * FROM productpricegroup WHERE deleted=0";
 
-            DataTable rs = db.List(stringSQL0, conn);
+            DataTable rs = db.List(stringSQL, conn);
 
             for (int i = 0; i < rs.Rows.Count; i++)
             {
@@ -232,9 +232,9 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
     {
         try
         {
-            string stringSQL1 = "SELECT DISTINCT PriceGroupDateID,FromDate,ToDate FROM productpricegroupdate WHERE deleted=0";
+            string stringSQL = "SELECT DISTINCT PriceGroupDateID,FromDate,ToDate FROM productpricegroupdate WHERE deleted=0";
 
-            DataTable rs = db.List(stringSQL1, conn);
+            DataTable rs = db.List(stringSQL, conn);
             DataTable rsProperty = property.getProperty(db, conn);
 
             for (int i = 0; i < rs.Rows.Count; i++)
@@ -280,7 +280,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
     protected void chkListProductGroup_SelectedIndexChanged(object sender, EventArgs e)
     {
         string productGroup = "";
-        int i2 = 0;
+        int countProductGroup = 0;
 
         try
         {
@@ -288,9 +288,9 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
             {
                 if (chkListProductGroup.Items[i].Selected == true)
                 {
-                    if (i2 != 0) productGroup = productGroup + ",";
+                    if (countProductGroup != 0) productGroup = productGroup + ",";
                     productGroup += chkListProductGroup.Items[i].Value;
-                    i2++;
+                    countProductGroup++;
                 }
             }
             chkListProductDept.Items.Clear();
@@ -717,7 +717,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
         int showPage = page;
         int currentPage = page * pageSize;
         int i = 0;
-        int ii = 0;
+        int countPriceGroupDate = 0;
         int countPriceGroupMode = 0;
         DataRow[] foundRows;
 
@@ -772,8 +772,8 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
             {
                 for (i = 0; i < rsPriceGroupDate.Rows.Count; i++)
                 {
-                    ii++;
-                    if (ii >= showPage && ii <= currentPage)
+                    countPriceGroupDate++;
+                    if (countPriceGroupDate >= showPage && countPriceGroupDate <= currentPage)
                     {
                         strHTML.Append("<tr style='min-width:980px;height: 23px; background-color: " + summaryColor + ";font-weight: bold;'>");
                         strHTML.Append("<td colspan='" + (3 + countPriceGroupMode) + "' align='left'>" + Convert.ToDateTime(rsPriceGroupDate.Rows[i]["FromDate"]).ToString(rsProperty.Rows[0]["DateFormat"].ToString(),
@@ -793,7 +793,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
                             {
                                 for (int indexPriceGroupMode = 0; indexPriceGroupMode < rsPriceGroupMode.Rows.Count; indexPriceGroupMode++)
                                 {
-                                    stringSQL = "PriceGroupDateID = " + rsPriceGroupDate.Rows[ii - 1]["PriceGroupDateID"].ToString();
+                                    stringSQL = "PriceGroupDateID = " + rsPriceGroupDate.Rows[countPriceGroupDate - 1]["PriceGroupDateID"].ToString();
                                     stringSQL = stringSQL + " AND ProductID = " + rsProduct.Rows[indexProduct]["ProductID"].ToString();
                                     stringSQL = stringSQL + " AND PriceGroupID = " + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString();
                                     stringSQL = stringSQL + " AND SaleMode = " + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString();
@@ -802,11 +802,11 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
 
                                     if (foundRows.GetUpperBound(0) >= 0 && foundRows[0]["ProductPrice"].ToString() != "")
                                     {
-                                        strHTML.Append("<td align='center'><input type='hidden' name='hdPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='" + rsPriceGroupDate.Rows[ii - 1]["PriceGroupDateID"].ToString() + "_" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "_" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "'></input><input type='text' style='text-align:right;' name='txtPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='" + Convert.ToDecimal(foundRows[0]["ProductPrice"]).ToString(rsProperty.Rows[0]["CurrencyFormat"].ToString()) + "' style='width:80px;'></input></td>");
+                                        strHTML.Append("<td align='center'><input type='hidden' name='hdPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='" + rsPriceGroupDate.Rows[countPriceGroupDate - 1]["PriceGroupDateID"].ToString() + "_" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "_" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "'></input><input type='text' style='text-align:right;' name='txtPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='" + Convert.ToDecimal(foundRows[0]["ProductPrice"]).ToString(rsProperty.Rows[0]["CurrencyFormat"].ToString()) + "' style='width:80px;'></input></td>");
                                     }
                                     else
                                     {
-                                        strHTML.Append("<td align='center'><input type='hidden' name='hdNewPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='" + rsPriceGroupDate.Rows[ii - 1]["PriceGroupDateID"].ToString() + "_" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "_" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "'></input><input type='text' style='text-align:right;' name='txtNewPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='' style='width:80px;'></input></td>");
+                                        strHTML.Append("<td align='center'><input type='hidden' name='hdNewPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='" + rsPriceGroupDate.Rows[countPriceGroupDate - 1]["PriceGroupDateID"].ToString() + "_" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "_" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "'></input><input type='text' style='text-align:right;' name='txtNewPriceGroup" + rsPriceGroup.Rows[indexPriceGroup]["PriceGroupID"].ToString() + "_Mode" + rsPriceGroupMode.Rows[indexPriceGroupMode]["SaleModeID"].ToString() + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString() + "' value='' style='width:80px;'></input></td>");
                                     }
                                 }
                             }
