@@ -505,10 +505,10 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
             String stringSQL = "";
             String priceGroupDate = "";
             String priceGroup = "";
-            String inputValue = "";
-            String inputValueMode = "";
-            String inputValue2 = "";
-            String inputValueMode2 = "";
+            String inputPrice = "";
+            String inputNewPrice = "";
+            String inputPriceKey = "";
+            String inputNewPriceKey = "";
             String productId = "";
 
             int maxProductPriceId = 0;
@@ -565,20 +565,20 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
                         // SALE MODE
                         for (int indexMode = 0; indexMode < arrMode.Length; indexMode++)
                         {
-                            inputValue = Request.Form["txtPriceGroup" + arrPriceGroup[indexPriceGroup] + "_Mode" + arrMode[indexMode] + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString()];
-                            inputValue2 = Request.Form["hdPriceGroup" + arrPriceGroup[indexPriceGroup] + "_Mode" + arrMode[indexMode] + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString()];
+                            inputPrice = Request.Form["txtPriceGroup" + arrPriceGroup[indexPriceGroup] + "_Mode" + arrMode[indexMode] + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString()];
+                            inputPriceKey = Request.Form["hdPriceGroup" + arrPriceGroup[indexPriceGroup] + "_Mode" + arrMode[indexMode] + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString()];
 
-                            inputValueMode = Request.Form["txtNewPriceGroup" + arrPriceGroup[indexPriceGroup] + "_Mode" + arrMode[indexMode] + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString()];
-                            inputValueMode2 = Request.Form["hdNewPriceGroup" + arrPriceGroup[indexPriceGroup] + "_Mode" + arrMode[indexMode] + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString()];
+                            inputNewPrice = Request.Form["txtNewPriceGroup" + arrPriceGroup[indexPriceGroup] + "_Mode" + arrMode[indexMode] + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString()];
+                            inputNewPriceKey = Request.Form["hdNewPriceGroup" + arrPriceGroup[indexPriceGroup] + "_Mode" + arrMode[indexMode] + "_" + rsProduct.Rows[indexProduct]["ProductID"].ToString()];
 
-                            if (inputValue2 != null && inputValue2 != "")
+                            if (inputPriceKey != null && inputPriceKey != "")
                             {
-                                arrDataInput = inputValue2.Split('_');
+                                arrDataInput = inputPriceKey.Split('_');
                                 if (arrDataInput.Length == 4 && isNumericKey(arrDataInput))
                                 {
-                                    if (inputValue != "")
+                                    if (inputPrice != "")
                                     {
-                                        string price = toSqlPrice(inputValue);
+                                        string price = toSqlPrice(inputPrice);
                                         if (price != null)
                                         {
                                             sql.Append("\r\n UPDATE productpricegroupdata SET ProductPrice = " + price + " WHERE PriceGroupDateID=" + arrDataInput[0] + " AND PriceGroupID=" + arrDataInput[1] + " AND ProductID=" + arrDataInput[2] + " AND SaleMode=" + arrDataInput[3] + ";");
@@ -610,14 +610,14 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
                                     }
                                 }
                             }
-                            if (inputValueMode2 != null && inputValueMode2 != "")
+                            if (inputNewPriceKey != null && inputNewPriceKey != "")
                             {
-                                arrDataInput = inputValueMode2.Split('_');
-                                if (arrDataInput.Length == 4 && inputValueMode != "" && isNumericKey(arrDataInput) && toSqlPrice(inputValueMode) != null)
+                                arrDataInput = inputNewPriceKey.Split('_');
+                                if (arrDataInput.Length == 4 && inputNewPrice != "" && isNumericKey(arrDataInput) && toSqlPrice(inputNewPrice) != null)
                                 {
                                     maxProductPriceId++;
                                     sql.Append("\r\n INSERT INTO productpricegroupdata(PriceGroupDateID,PriceGroupID,ProductPriceID,ProductID,ProductPrice,MainPrice,SaleMode,PriceRemark,PrepaidPrice,AddingFromBranch)");
-                                    sql.Append("\r\n VALUES(" + arrDataInput[0] + "," + arrDataInput[1] + "," + maxProductPriceId + "," + arrDataInput[2] + "," + toSqlPrice(inputValueMode) + ",1," + arrDataInput[3] + ",NULL,0,0);");
+                                    sql.Append("\r\n VALUES(" + arrDataInput[0] + "," + arrDataInput[1] + "," + maxProductPriceId + "," + arrDataInput[2] + "," + toSqlPrice(inputNewPrice) + ",1," + arrDataInput[3] + ",NULL,0,0);");
 
                                     if (!setProduct)
                                     {
