@@ -312,7 +312,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
         string orderBy = radioOrderBy.SelectedValue;
         int i = 0;
 
-        int p = 1;
+        int page = 1;
 
         try
         {
@@ -356,7 +356,7 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
             Session["SesProductData"] = productData;
             Session["SesOrderBy"] = orderBy;
 
-            createProductPriceGroupDataTable(productGroup, productDept, priceGroup, priceGroupDate, productData, orderBy, p);
+            createProductPriceGroupDataTable(productGroup, productDept, priceGroup, priceGroupDate, productData, orderBy, page);
 
         }
         catch (Exception ex)
