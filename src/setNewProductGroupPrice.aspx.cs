@@ -531,6 +531,8 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
             priceGroupDate = Session["SesPriceGroupDate"].ToString();
 
             rsPriceGroupMode = getSaleMode();
+            foundRows = rsPriceGroupMode.Select();
+            arrMode = Array.ConvertAll(foundRows, row => row["SaleModeID"].ToString());
 
             stringSQL = "SELECT * FROM productpricegroupdata WHERE ProductPrice IS NULL";
 
@@ -556,12 +558,8 @@ public partial class Preferences_setNewProductGroupPrice : System.Web.UI.Page
                 // PRICE GROUP
                 for (int indexPriceGroup = 0; indexPriceGroup < arrPriceGroup.Length; indexPriceGroup++)
                 {
-                    foundRows = rsPriceGroupMode.Select();
-
                     if (foundRows.GetUpperBound(0) >= 0)
                     {
-                        arrMode = Array.ConvertAll(foundRows, row => row["SaleModeID"].ToString());
-
                         // SALE MODE
                         for (int indexMode = 0; indexMode < arrMode.Length; indexMode++)
                         {
